@@ -18,6 +18,7 @@ namespace clawdbot_installer.Tests
         private readonly string originalPath = Environment.GetEnvironmentVariable("PATH");
         private readonly string originalHome = Environment.GetEnvironmentVariable("HOME");
         private readonly string originalDirectory = Environment.CurrentDirectory;
+        private readonly string originalGitConfigKey = Environment.GetEnvironmentVariable("GIT_CONFIG_KEY_0");
         private readonly string workDir = Path.Combine(Path.GetTempPath(), "clawdbot-installer-test-" + Guid.NewGuid().ToString("N"));
         private Form1 form;
 
@@ -35,6 +36,7 @@ namespace clawdbot_installer.Tests
             Environment.CurrentDirectory = originalDirectory;
             Environment.SetEnvironmentVariable("HOME", originalHome);
             Environment.SetEnvironmentVariable("PATH", originalPath);
+            Environment.SetEnvironmentVariable("GIT_CONFIG_KEY_0", originalGitConfigKey);
             Directory.Delete(workDir, true);
         }
 
@@ -80,6 +82,49 @@ namespace clawdbot_installer.Tests
         }
 
         [Fact]
+        public void InstallDingTalk_ClonesThenPulls_AndLinksPlugin()
+        {
+            OpenForm();
+
+            string output = Click("buttonInstallDingTalk");
+
+            Assert.Contains("目录不存在，正在克隆仓库...\r\n", output);
+            Assert.EndsWith("钉钉插件安装/更新成功。\r\n", output);
+            Assert.True(File.Exists(Path.Combine(workDir, "openclaw-channel-dingtalk", "package.json")));
+            Assert.Contains(Path.Combine(workDir, "openclaw-channel-dingtalk"), LinkedPlugins());
+
+            output = Click("buttonInstallDingTalk");
+
+            Assert.Contains("目录已存在，正在更新代码...\r\n", output);
+            Assert.EndsWith("钉钉插件安装/更新成功。\r\n", output);
+        }
+
+        [Fact]
+        public void InstallFeishu_ClonesAndLinksPlugin()
+        {
+            OpenForm();
+
+            string output = Click("buttonInstallFeishu");
+
+            Assert.EndsWith("飞书插件安装/更新成功。\r\n", output);
+            Assert.Contains(Path.Combine(workDir, "clawdbot-feishu"), LinkedPlugins());
+        }
+
+        [Fact]
+        public void InstallDingTalk_WithUnreachableRepository_ReportsCloneFailure()
+        {
+            string emptyRepos = Directory.CreateDirectory(Path.Combine(workDir, "no-repos")).FullName;
+            // stubs/env points the plugins' URLs at its repositories; here they go to a folder that holds none.
+            Environment.SetEnvironmentVariable("GIT_CONFIG_KEY_0", "url." + emptyRepos + "/.insteadOf");
+            OpenForm();
+
+            string output = Click("buttonInstallDingTalk");
+
+            Assert.EndsWith("克隆/更新钉钉插件仓库失败，请检查日志。\r\n", output);
+            Assert.True(Find<Button>("buttonInstallDingTalk").Enabled);
+        }
+
+        [Fact]
         public void StartService_StartsGatewayOnPort18789()
         {
             OpenForm();
@@ -107,6 +152,11 @@ namespace clawdbot_installer.Tests
         private string Output
         {
             get { return Find<TextBox>("textBoxOutput").Text; }
+        }
+
+        private string LinkedPlugins()
+        {
+            return File.ReadAllText(Path.Combine(workDir, ".openclaw-stub", "linked-plugins"));
         }
 
         private T Find<T>(string name) where T : Control
