@@ -96,6 +96,8 @@ namespace clawdbot_installer.Tests
             output = Click("buttonInstallDingTalk");
 
             Assert.Contains("目录已存在，正在更新代码...\r\n", output);
+            // npm's last line, printed just before it exits, still reaches the box.
+            Assert.Contains("found 0 vulnerabilities\r\n", output);
             Assert.EndsWith("钉钉插件安装/更新成功。\r\n", output);
         }
 

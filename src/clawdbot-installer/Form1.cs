@@ -139,7 +139,7 @@ namespace clawdbot_installer
                     textBoxOutput.AppendText("clawdbot安装完成。\r\n");
                     
                     // Get npm prefix and add to PATH for the current session
-                    string prefix = (await RunCommandAndGetOutput("npm", "config get prefix")).Trim();
+                    string prefix = (await RunCommandAndGetOutput("cmd.exe", "/c npm config get prefix")).Trim();
                     if (!string.IsNullOrEmpty(prefix))
                     {
                         string envPath = Environment.GetEnvironmentVariable("Path", EnvironmentVariableTarget.Process);
@@ -456,6 +456,7 @@ namespace clawdbot_installer
             };
             process.Exited += (s, e) =>
             {
+                process.WaitForExit();
                 tcs.SetResult(process.ExitCode);
                 process.Dispose();
             };
